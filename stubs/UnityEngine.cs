@@ -316,7 +316,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 750, height = 1334;
+        public static int width, height;
     }
 
     /// <summary>
