@@ -37,7 +37,8 @@ public static class Program
         SceneManager.builders["StartScene"] = BuildStartScene;
         SceneManager.builders["GameScene"] = BuildGameScene;
         SceneManager.LoadScene("StartScene");
-        return Frames(60);
+        Frames(60);
+        return Show();
     }
 
     /// <summary>
@@ -59,7 +60,8 @@ public static class Program
             }
             button();
         }
-        return Frames(60);
+        Frames(60);
+        return Show();
     }
 
     /// <summary>
@@ -97,12 +99,19 @@ public static class Program
             .OrderByDescending(s => s.transform.position.y).ThenBy(s => s.transform.position.x).ToList();
     }
 
-    private static string Frames(int count)
+    private static void Frames(int count)
     {
         for (int i = 0; i < count; i++)
         {
             Engine.Frame();
         }
+    }
+
+    /// <summary>
+    /// The screen: the scene's name, each shown text with its object's name, then the grid.
+    /// </summary>
+    private static string Show()
+    {
         StringBuilder screen = new StringBuilder("[" + SceneManager.GetActiveScene().name + "]\n");
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
         {

@@ -29,9 +29,11 @@ public class GameTests : IDisposable
         Advertisement.showResult = ShowResult.Finished;
     }
 
+    private static readonly string[] Levels = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "levels.txt"));
+
     private static string[] Level(int index)
     {
-        return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "levels.txt"))[index].Split('-');
+        return Levels[index].Split('-');
     }
 
     /// <summary>
@@ -99,10 +101,8 @@ public class GameTests : IDisposable
     [Fact]
     public void EachLevelIsAnAnswerThatFitsTheGridAndItsModel()
     {
-        string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "levels.txt"));
-
-        Assert.All(lines.Take(Common.MAX_LEVEL), l => Assert.Matches("^[a-z]{3,8}-[a-z]+$", l));
-        Assert.Equal(Common.MAX_LEVEL, lines.Distinct().Count());
+        Assert.All(Levels.Take(Common.MAX_LEVEL), l => Assert.Matches("^[a-z]{3,8}-[a-z]+$", l));
+        Assert.Equal(Common.MAX_LEVEL, Levels.Distinct().Count());
     }
 
     [Fact]
