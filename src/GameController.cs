@@ -619,10 +619,12 @@ public class GameController : MonoBehaviour
         Common.ClickSound();
 
         int hints = Common.GetIntVal(Common.CURR_HINTS);
-        // Using a hint solves the level outright; with no hints the press does nothing.
-        if (hints > 0)
+        // Using a hint solves the level outright; with no hints, or once the level is solved, the
+        // press does nothing.
+        if (hints > 0 && touchAllowed)
         {
             Common.SetIntVal(Common.CURR_HINTS, hints - 1);
+            UpdateText(textAnswerAvail, "KEY (" + (hints - 1).ToString() + ")");
             touchAllowed = false;
             StartCoroutine(GameSuccess(0.3f));
         }

@@ -130,7 +130,9 @@ public class GameTests : IDisposable
         string solved = Program.Command("AnswerOnClick");
 
         Assert.Contains("textLevel: LEVEL 1\n", solved);
+        Assert.Contains("textLevel: LEVEL 1\n", Program.Command("AnswerOnClick"));
         Assert.Equal(4, PlayerPrefs.GetInt(Common.CURR_HINTS));
+        Assert.Equal(1, PlayerPrefs.GetInt(Common.CURR_LEVEl));
 
         Common.SetIntVal(Common.CURR_HINTS, 0);
         Program.Command("NextOnClick");
