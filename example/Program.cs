@@ -47,7 +47,7 @@ public static class Program
     public static string Command(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length > 0 && words[0] == "trace")
+        if (words.Length > 0 && words[0] == "trace" && Grid().Count == 16)
         {
             Trace(words.Skip(1));
         }
