@@ -12,7 +12,7 @@ public class Common : MonoBehaviour
     /// not exceed the line count of the level file.
     /// </summary>
     public static int MAX_LEVEL = 386;
-    public static string CURR_LEVEl = "CURR_LEVEL";
+    public static string CURR_LEVEL = "CURR_LEVEL";
     public static string CURR_HINTS = "CURR_HINTS";
 
     public static string GAME_BEGAN = "GAME_BEGAN";

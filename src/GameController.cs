@@ -123,11 +123,11 @@ public class GameController : MonoBehaviour
         // is never touched.
         ResetTouchArr(max_row, max_col);
 
-        int currLevel = Common.GetIntVal(Common.CURR_LEVEl);
+        int currLevel = Common.GetIntVal(Common.CURR_LEVEL);
         if(currLevel >= Common.MAX_LEVEL)
         {
             currLevel = 0;
-            Common.SetIntVal(Common.CURR_LEVEl, currLevel);
+            Common.SetIntVal(Common.CURR_LEVEL, currLevel);
         }
 
         string lineStr = ReadAllLines(texAsset, currLevel);
@@ -406,11 +406,11 @@ public class GameController : MonoBehaviour
         yield return new WaitForSeconds(waitTime);
         // The level is raised only after the delay, and beyond MAX_LEVEL it is wrapped by Start on
         // the next load.
-        int currLevel = Common.GetIntVal(Common.CURR_LEVEl) + 1;
+        int currLevel = Common.GetIntVal(Common.CURR_LEVEL) + 1;
         canvasGS.gameObject.SetActive(true);
         UpdateText(textWords, modelStr + " vs. " + keyStr);
         UpdateText(textLevel, "LEVEL " + currLevel.ToString());
-        Common.SetIntVal(Common.CURR_LEVEl, currLevel);
+        Common.SetIntVal(Common.CURR_LEVEL, currLevel);
 
         // RndInt(1, 3) returns 1 or 2, giving a delay of 0.1 or 0.2 seconds.
         StartCoroutine(ShowAds(RndInt(1, 3) / 10.0f));

@@ -113,14 +113,14 @@ public class GameTests : IDisposable
 
         Assert.Contains("textFill: FIND THE OPPOSITE OF " + Level(0)[1].ToUpper() + "\n", wrong);
         Assert.DoesNotContain("textLevel", wrong);
-        Assert.False(PlayerPrefs.HasKey(Common.CURR_LEVEl));
+        Assert.False(PlayerPrefs.HasKey(Common.CURR_LEVEL));
         Assert.Contains("sound: touch", output.ToString());
 
         string won = Program.Command(TraceOf(screen, Level(0)[0].ToUpper()));
 
         Assert.Contains("textWords: " + Level(0)[1] + " vs. " + Level(0)[0] + "\n", won);
         Assert.Contains("textLevel: LEVEL 1\n", won);
-        Assert.Equal(1, PlayerPrefs.GetInt(Common.CURR_LEVEl));
+        Assert.Equal(1, PlayerPrefs.GetInt(Common.CURR_LEVEL));
     }
 
     [Fact]
@@ -132,14 +132,14 @@ public class GameTests : IDisposable
         Assert.Contains("textLevel: LEVEL 1\n", solved);
         Assert.Contains("textLevel: LEVEL 1\n", Program.Command("AnswerOnClick"));
         Assert.Equal(4, PlayerPrefs.GetInt(Common.CURR_HINTS));
-        Assert.Equal(1, PlayerPrefs.GetInt(Common.CURR_LEVEl));
+        Assert.Equal(1, PlayerPrefs.GetInt(Common.CURR_LEVEL));
 
         Common.SetIntVal(Common.CURR_HINTS, 0);
         Program.Command("NextOnClick");
         string unsolved = Program.Command("AnswerOnClick");
 
         Assert.DoesNotContain("textLevel", unsolved);
-        Assert.Equal(1, PlayerPrefs.GetInt(Common.CURR_LEVEl));
+        Assert.Equal(1, PlayerPrefs.GetInt(Common.CURR_LEVEL));
     }
 
     [Fact]
@@ -229,11 +229,11 @@ public class GameTests : IDisposable
 
         Assert.Contains("textGameLevel: 2\n", Program.Command("PlayOnClick"));
 
-        Common.SetIntVal(Common.CURR_LEVEl, Common.MAX_LEVEL);
+        Common.SetIntVal(Common.CURR_LEVEL, Common.MAX_LEVEL);
         PlayerPrefs.path = prefs;
         Program.Start();
 
         Assert.Contains("textGameLevel: 1\n", Program.Command("PlayOnClick"));
-        Assert.Equal(0, PlayerPrefs.GetInt(Common.CURR_LEVEl));
+        Assert.Equal(0, PlayerPrefs.GetInt(Common.CURR_LEVEL));
     }
 }
