@@ -13,7 +13,7 @@ public class Ads : MonoBehaviour
 
     private string gameId,admobAdsId;
 
-    private InterstitialAd interstial;
+    private InterstitialAd interstitial;
 
     private string androidGameId = "YOUR_UNITY_GAME_ID";
     private string iosGameId = string.Empty;
@@ -77,18 +77,18 @@ public class Ads : MonoBehaviour
     {
         // Each call replaces the previous interstitial object, so only the most recent request can
         // be shown.
-        this.interstial = new InterstitialAd(admobAdsId); 
+        this.interstitial = new InterstitialAd(admobAdsId); 
         AdRequest request = new AdRequest.Builder().Build();
-        interstial.LoadAd(request);
+        interstitial.LoadAd(request);
     }
 
     public void ShowInterstitial()
     {
         // Throws if RequestInterstitial has not been called yet; when the ad is not loaded,
         // nothing happens.
-        if (interstial.IsLoaded())
+        if (interstitial.IsLoaded())
         {
-            interstial.Show();
+            interstitial.Show();
         }
     }
 
