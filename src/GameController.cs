@@ -224,27 +224,26 @@ public class GameController : MonoBehaviour
     /// </summary>
     private List<INDEX> DFS(int length)
     {
-        List<INDEX> fir = new List<INDEX>();
+        List<INDEX> path = new List<INDEX>();
 
         int f_i = RndInt(0, max_row);
         int f_j = RndInt(0, max_col);
-        fir.Add(new INDEX(f_i, f_j));
+        path.Add(new INDEX(f_i, f_j));
 
         for (int i = 1; i < length; i++)
         {
-            INDEX prev_index = fir[fir.Count - 1];
-            List<INDEX> nebLst = GetNeighbors(prev_index.i, prev_index.j);
+            INDEX prev_index = path[path.Count - 1];
+            List<INDEX> neighborLst = GetNeighbors(prev_index.i, prev_index.j);
 
-            //Rev
-            RevSameIndexFromNeighborLst(fir, nebLst);
+            RemoveSameIndexFromNeighborLst(path, neighborLst);
 
-            if (nebLst.Count > 0)
+            if (neighborLst.Count > 0)
             {
-                int rnd = RndInt(0, nebLst.Count);
-                fir.Add(nebLst[rnd]);
+                int rnd = RndInt(0, neighborLst.Count);
+                path.Add(neighborLst[rnd]);
             }
         }
-        return fir;
+        return path;
     }
 
 
@@ -253,11 +252,11 @@ public class GameController : MonoBehaviour
     /// Removes from the neighbor list, in place, every cell already on the path; nbPos only
     /// advances when nothing is removed, so no element gets skipped.
     /// </summary>
-    private void RevSameIndexFromNeighborLst(List<INDEX> _searchingLst, List<INDEX> _neighborLst)
+    private void RemoveSameIndexFromNeighborLst(List<INDEX> _searchingLst, List<INDEX> _neighborLst)
     {
-        int nbLnght = _neighborLst.Count;
+        int nbLength = _neighborLst.Count;
         int nbPos = 0;
-        for (int i = 0; i < nbLnght; i++)
+        for (int i = 0; i < nbLength; i++)
         {
             bool flg = false;
             for (int l = 0; l < _searchingLst.Count; l++)
