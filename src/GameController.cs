@@ -320,7 +320,7 @@ public class GameController : MonoBehaviour
 
     private string RndLetter()
     {
-        int rndLetterIdx = UnityEngine.Random.Range(0, 26);
+        int rndLetterIdx = UnityEngine.Random.Range(0, alphabet.Length);
         return alphabet[rndLetterIdx];
     }
 
@@ -427,7 +427,7 @@ public class GameController : MonoBehaviour
         float item_scale = gDesignWidth / inst.GetComponent<SpriteRenderer>().sprite.rect.width;
         inst.transform.localScale = new Vector2(item_scale, item_scale);
         inst.name = name;
-        inst.GetComponentInChildren<TextMeshPro>().text = name.ToUpper(); ;
+        inst.GetComponentInChildren<TextMeshPro>().text = name.ToUpper();
         inst.GetComponentInChildren<TextMeshPro>().sortingOrder = zOrder + 1;
         return inst;
     }
@@ -525,7 +525,7 @@ public class GameController : MonoBehaviour
 
 
 
-    //Line Rendere:
+    //Line Renderer
     private void DrawLineRenderer()
     {
         lineRenderer.positionCount = touchIndexLst.Count;
