@@ -87,8 +87,7 @@ public class Common : MonoBehaviour
 
         if(Random.Range(0,2) == 0)
         {
-            int a = Random.Range(0, 10);
-            if(a < 8)
+            if(Random.Range(0, 10) < 8)
             {
                 Ads.instance.ShowInterstitial();
             }
